@@ -106,16 +106,10 @@ namespace KNmMgembBD
                 else
                     return pVarRet;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ae)
             {   
-                // Timeouts take the same single reconnect-and-retry path as a lost connection.
-                this.InicializaServer();
-                object pVarRet;
-                pVarRet = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out  ErrorCount, ref   OwnerData);
-                if (pVarRet == null)
-                    return DBNull.Value;
-                else
-                    return pVarRet;
+                // A timed-out delta may already be applied on the server, so it is not sent again.
+                throw new COMException(ae.GetType().FullName + this.Message);
             }
             catch (Exception ae)
             {
@@ -592,28 +586,16 @@ namespace KNmMgembBD
             {
                 throw new COMException(af.Message);
             }
-            catch (CommunicationException)
+            catch (CommunicationException ae)
             {
-                // The retry repeats the cast and runs the SQL again on the new session, so a
-                // statement that reached the server before the connection dropped may execute
-                // twice.
-                this.InicializaServer();
-                object[] arrdata = (Object[])pDataIN;
-                object[] objdataout;
-                int i = com.EjecutarSQL(arrdata, out objdataout, out pStError);
-                pDataOUT = objdataout;
-                return i;
-
+                // A statement that reached the server before the connection dropped or the call
+                // timed out may have run, so it is not run again.
+                throw new COMException(ae.GetType().FullName + "  " + this.Message);
             }
 
-            catch (TimeoutException)
+            catch (TimeoutException ae)
             {
-                this.InicializaServer();
-                object[] arrdata = (Object[])pDataIN;
-                object[] objdataout;
-                int i = com.EjecutarSQL(arrdata, out objdataout, out pStError);
-                pDataOUT = objdataout;
-                return i;
+                throw new COMException(ae.GetType().FullName + "  " + this.Message);
 
             }
             catch (Exception ae)

@@ -8,14 +8,15 @@ namespace KNmMgembServer
 {
     /// <summary>
     /// Hosts KNmMgembWCF at net.tcp://{direccion}/{servicio}, one service instance per session; a
-    /// session idle longer than Inactividad is ended on its next call.
+    /// session idle longer than Inactividad is ended on its next call. A test may host a type derived
+    /// from KNmMgembWCF instead.
     /// </summary>
     public class Servidor : ServiceHost
     {
         public TimeSpan Inactividad { get; private set; }
 
-        public Servidor(string direccion, string servicio, int segundosInactividad)
-            : base(typeof(KNmMgembWCF))
+        public Servidor(string direccion, string servicio, int segundosInactividad, Type servicioTipo = null)
+            : base(servicioTipo ?? typeof(KNmMgembWCF))
         {
             this.Inactividad = TimeSpan.FromSeconds(segundosInactividad);
             this.AddServiceEndpoint(typeof(IKNmMgembWCF), new NetTcpBinding(SecurityMode.None),

@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.ServiceModel;
 using System.Threading;
 using KNmMgembBD;
+using KNmMgembBD.ServiceReference;
 using KNmMgembServer;
 using Xunit;
 
@@ -149,6 +151,57 @@ namespace KNmMgembBD.Tests
             finally
             {
                 inactivo.Close();
+            }
+        }
+
+        /// <summary>
+        /// The stand-in's service, but AS_ApplyUpdates and EjecutarSQL cut the session once they have
+        /// run, so the caller gets no reply from a call the server has carried out.
+        /// </summary>
+        public class ServicioSinRespuesta : KNmMgembWCF, IKNmMgembWCF
+        {
+            public static int SentenciasEjecutadas;
+
+            public new object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
+            {
+                base.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                OperationContext.Current.Channel.Abort();
+                return null;
+            }
+
+            public new int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
+            {
+                SentenciasEjecutadas++;
+                OperationContext.Current.Channel.Abort();
+                return base.EjecutarSQL(pDataIN, out pDataOUT, out pStError);
+            }
+        }
+
+        [Fact]
+        public void Una_escritura_sin_respuesta_no_se_repite()
+        {
+            Servidor sinRespuesta = new Servidor("localhost:18092", Servicio, 1200, typeof(ServicioSinRespuesta));
+            sinRespuesta.Open();
+            try
+            {
+                KNmMgemb k = Conectar("localhost:18092");
+                object owner = null, parametros = DBNull.Value, salida;
+                int errores, leidos;
+                string error;
+                Assert.Throws<COMException>(() => k.AS_ApplyUpdates("SinRespuesta", new byte[] { 9 }, -1, out errores, ref owner));
+                KNmMgemb lector = Conectar(Direccion);
+                Assert.Equal(new byte[] { 9 }, lector.AS_GetRecords("SinRespuesta", -1, out leidos, 0, null, ref parametros, ref owner));
+                lector.Dispose();
+
+                k.Set_Appserver("localhost:18092", Servicio);
+                k.ProgramLogin(new object[] { "ana", "secreta" }, out salida, out error);
+                Assert.Throws<COMException>(() => k.EjecutarSQL(new object[] { "INSERT" }, out salida, out error));
+                Assert.Equal(1, ServicioSinRespuesta.SentenciasEjecutadas);
+                k.Dispose();
+            }
+            finally
+            {
+                sinRespuesta.Close();
             }
         }
 

@@ -64,13 +64,17 @@ namespace KNmMgembBD
         
 
         /// <summary>
-        /// Must be called before any other member; the values are stored for reconnects.
+        /// Must be called before any other member; the values are stored for reconnects, and the
+        /// channel it replaces is aborted.
         /// </summary>
         public void Set_Appserver(String valueA, String valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            IKNmMgembWCF anterior = com;
             com = new ServiceWrapper<IKNmMgembWCF>(valueA, valueB).Channel;
+            if (anterior != null)
+                ((IClientChannel)anterior).Abort();
 
         }
 
@@ -619,7 +623,7 @@ namespace KNmMgembBD
 
         /// <summary>
         /// A faulted channel cannot be closed normally, so it is aborted; otherwise it is closed in
-        /// an orderly way.
+        /// an orderly way, and aborted when that close fails.
         /// </summary>
         public void Dispose()
         {
@@ -631,7 +635,15 @@ namespace KNmMgembBD
                 }
                 else
                 {
-                    ((IClientChannel)com).Close();
+                    try
+                    {
+                        ((IClientChannel)com).Close();
+                    }
+                    catch (Exception)
+                    {
+                        ((IClientChannel)com).Abort();
+                        throw;
+                    }
                 }
 
             }

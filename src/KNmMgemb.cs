@@ -132,7 +132,7 @@ namespace KNmMgembBD
             object[] arrPar;
             // The service contract needs an object array, so a single value is wrapped; for
             // example a lone "" becomes a one-element array holding "".
-            if (Params is Object[] && (!(Params is System.DBNull)))
+            if (Params is Object[])
                 arrPar = (Object[])Params;
             else
             {
@@ -346,12 +346,10 @@ namespace KNmMgembBD
                 // Stored before the call so a later reconnect can repeat this exact login.
                 g_data_in = p_data_in;
 
-                object[] h ;
-                    // The input must be an object array, or the cast throws and is raised as a
-                    // COMException.
-                    h= (object[])p_data_in;
                 object[] pDataOUT;
-                int ret = this.com.ProgramLogin(h, out pDataOUT, out p_txtError);
+                // The input must be an object array, or the cast throws and is raised as a
+                // COMException.
+                int ret = this.com.ProgramLogin((object[])p_data_in, out pDataOUT, out p_txtError);
                 p_data_out = pDataOUT;
                 return ret;
 

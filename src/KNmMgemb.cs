@@ -401,9 +401,9 @@ namespace KNmMgembBD
 
             try
             {
-                object[] pDataout;
-                int ret = com.Generic(arrdata, out pDataout);
-                pDataOUT = pDataout;
+                object[] objdataout;
+                int ret = com.Generic(arrdata, out objdataout);
+                pDataOUT = objdataout;
                 return ret;
 
             }
@@ -579,9 +579,9 @@ namespace KNmMgembBD
             {
                 object[] arrdata = (Object[])pDataIN;
                 object[] objdataout;
-                int i = com.EjecutarSQL(arrdata, out objdataout, out pStError);
+                int ret = com.EjecutarSQL(arrdata, out objdataout, out pStError);
                 pDataOUT = objdataout;
-                return i;
+                return ret;
 
             }
             catch (FaultException af)
